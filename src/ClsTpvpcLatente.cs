@@ -16,6 +16,12 @@ using System.Runtime.InteropServices;           // Uso de la dll
 namespace ClienteTpvpcLatente
 {
     /// <summary>
+    /// Delegado que recibe los eventos de la DLL (tipo de m_fnEvento)
+    /// </summary>
+    /// <param name="idEvento">Identificador de evento</param>
+    public delegate void CapturaEventoDelegado(int idEvento);
+
+    /// <summary>
     /// Static members can be called without an instance; only event relaying and configuration
     /// building need one.
     /// </summary>

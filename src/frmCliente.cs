@@ -1031,6 +1031,11 @@ namespace ClienteTpvpcLatente
 
         private void frmCliente_Load(object sender, EventArgs e)
         {
+            if (System.IO.File.Exists("confEntorno.xml"))
+            {
+                CargaDatosEntornoPruebas(ENTORNO_IMPLANTADO);
+                lblEntorno.Visible = cmbEntorno.Visible = true;
+            }
         }
 
         private void txtConfPuerto_KeyPress(object sender, KeyPressEventArgs e)

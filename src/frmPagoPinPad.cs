@@ -546,6 +546,22 @@ namespace ClienteTpvpcLatente
 
 	
 
+        /// <summary>
+        /// Enlaza una sola vez los eventos del control ActiveX con los manejadores del formulario
+        /// </summary>
+        private void CargaEventosAX()
+        {
+            if (m_bInitEventosOk) return;
+            m_tpvpcImplantado.EsperandoTarjeta += new TpvpImplantadoEventoHandler(tpvpcimpl_EsperandoTarjeta);
+            m_tpvpcImplantado.CargandoClaves += new TpvpImplantadoEventoHandler(tpvpcimpl_CargandoClaves);
+            m_tpvpcImplantado.FinTransaccion += new TpvpImplantadoEventoHandler(tpvpcimpl_FinTransaccion);
+            m_tpvpcImplantado.TarjetaLeida += new TpvpImplantadoEventoHandler(tpvpcimpl_TarjetaLeida);
+            m_tpvpcImplantado.Error += new TpvpImplantadoEventoHandler(tpvpcimpl_Error);
+            m_tpvpcImplantado.HayDCC += new TpvpImplantadoEventoHandler(tpvpcimpl_HayDCC);
+            m_tpvpcImplantado.HayOpcionesPago += new TpvpImplantadoEventoHandler(tpvpcimpl_HayOpcionesPago);
+            m_bInitEventosOk = true;
+        }
+
         private void tpvpcimpl_CargandoClaves()
         {
             txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\rx0a";
