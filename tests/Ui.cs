@@ -1,6 +1,7 @@
 // Drives the program's windows as a user does: the main window, its links, the modal screens they
 // open, their buttons and the message boxes they show.
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -17,22 +18,40 @@ namespace ClienteTpvpcLatente.Tests
     {
         const BindingFlags Miembros = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        /// <summary>Runs the test on a UI thread of its own, as the program runs under Application.Run.</summary>
+        static readonly BlockingCollection<Action> s_pruebas = new BlockingCollection<Action>();
+
+        /// <summary>Runs the test on the one UI thread of the tests, as the program runs under Application.Run.</summary>
         public static void Ejecuta(Action prueba)
         {
             Exception error = null;
-            Thread hilo = new Thread(() =>
+            ManualResetEvent hecho = new ManualResetEvent(false);
+            lock (s_pruebas)
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                if (s_pruebas.Count == 0 && !s_iniciado)
+                {
+                    Thread hilo = new Thread(() =>
+                    {
+                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                        foreach (Action a in s_pruebas.GetConsumingEnumerable()) a();
+                    });
+                    hilo.IsBackground = true;
+                    hilo.SetApartmentState(ApartmentState.STA);
+                    hilo.Start();
+                    s_iniciado = true;
+                }
+            }
+            s_pruebas.Add(() =>
+            {
                 try { prueba(); }
                 catch (Exception ex) { error = ex; }
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
+                hecho.Set();
             });
-            hilo.SetApartmentState(ApartmentState.STA);
-            hilo.Start();
-            hilo.Join();
+            hecho.WaitOne();
             if (error != null) throw new Exception(error.Message, error);
         }
+
+        static bool s_iniciado;
 
         public static T Campo<T>(object objeto, string nombre)
         {
