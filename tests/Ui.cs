@@ -120,12 +120,16 @@ namespace ClienteTpvpcLatente.Tests
             return texto;
         }
 
-        /// <summary>Lets the window handle its messages until the condition holds.</summary>
+        /// <summary>
+        /// Lets the window handle its messages until the condition holds, and a moment more: the
+        /// library's thread may still be in the form's event handler, as a user is never that quick.
+        /// </summary>
         public static void Espera(Func<bool> condicion)
         {
-            DateTime limite = DateTime.Now.AddSeconds(15);
-            while (!condicion() && DateTime.Now < limite)
+            DateTime limite = DateTime.Now.AddSeconds(15), fin = DateTime.MaxValue;
+            while (DateTime.Now < fin && DateTime.Now < limite)
             {
+                if (fin == DateTime.MaxValue && condicion()) fin = DateTime.Now.AddMilliseconds(500);
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
