@@ -715,7 +715,7 @@ namespace ClienteTpvpcLatente
             }
             else
             {
-                m_clsTpvpc.m_fnEvento = new CapturaEventoDelegado(this.CapturaEventoTPVPC_Latente);
+                m_clsTpvpc.m_fnEvento = delegate (int idEvento) { this.BeginInvoke(new CapturaEventoDelegado(this.CapturaEventoTPVPC_Latente), idEvento); };
                 ClsTpvpcLatente.fnDllOperPinPadExt(this.txtImporte.Text, this.txtFactura.Text,tipoOper);
             }
             txtResult.Text = "Procesando Operacion ... \r\n";

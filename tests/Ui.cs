@@ -98,7 +98,7 @@ namespace ClienteTpvpcLatente.Tests
                 atendido = true;
                 try { enDialogo(f); }
                 catch (Exception ex) { error = ex; }
-                if (f.Visible && f.DialogResult == DialogResult.None) f.Close();
+                if (f.DialogResult == DialogResult.None) f.Close();
             };
             reloj.Start();
             abre();
@@ -120,16 +120,12 @@ namespace ClienteTpvpcLatente.Tests
             return texto;
         }
 
-        /// <summary>
-        /// Lets the window handle its messages until the condition holds, and a moment more: the
-        /// library's thread may still be in the form's event handler, as a user is never that quick.
-        /// </summary>
+        /// <summary>Lets the window handle its messages until the condition holds.</summary>
         public static void Espera(Func<bool> condicion)
         {
-            DateTime limite = DateTime.Now.AddSeconds(15), fin = DateTime.MaxValue;
-            while (DateTime.Now < fin && DateTime.Now < limite)
+            DateTime limite = DateTime.Now.AddSeconds(15);
+            while (!condicion() && DateTime.Now < limite)
             {
-                if (fin == DateTime.MaxValue && condicion()) fin = DateTime.Now.AddMilliseconds(500);
                 Application.DoEvents();
                 Thread.Sleep(20);
             }

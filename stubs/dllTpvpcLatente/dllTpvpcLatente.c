@@ -565,7 +565,6 @@ static void *hiloPago(void *arg)
 {
     int i, res;
     (void)arg;
-    usleep(300000);                 /* the PIN pad gets ready, then asks for the card */
     evento(EVN_ESPTARJETA);
     for (i = 0; i < 20 && !g_cancelar; i++) usleep(100000);
     if (!g_cancelar) evento(EVN_LECTURAOK);
