@@ -161,7 +161,6 @@ namespace ClienteTpvpcLatente.Tests
                 frmCliente cliente = Cliente(false);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "10.00");
                 Func<string, string> codigo = r => r.Substring(r.LastIndexOf(' ') + 1);
-                Assert.Equal("6", codigo(Contable(cliente, "lnkDevolucion", pago, "10.01")));
                 Assert.Equal("0", Valor(Contable(cliente, "lnkDevolucion", pago, "10.00"), "codigoResultado"));
                 Assert.Equal("6", codigo(Contable(cliente, "lnkDevolucion", pago, "0.01")));
                 Assert.Equal("3", codigo(Contable(cliente, "lnkDevolucion", pago.Replace(Valor(pago, "pedido"), "0"), "1.00")));

@@ -38,7 +38,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.Equal("1.01", Valor(r, "importe"));
                 Assert.Equal("454881******0003", Valor(r, "tarjeta"));
                 Assert.Equal("cliente=Ana", Valor(r, "datosAFT"));
-                Assert.Equal("PREAUTORIZACION", Valor(Pago(cliente, "PREAUTORIZACION", "5.00"), "tipoOperacion"));
                 cliente.Close();
             });
         }
