@@ -290,13 +290,21 @@ static int leeFichero(const char *nombre, char campos[][3][64], int max)
     return n;
 }
 
-/* Currency by numeric or alphabetic code: its index, or -1 if unknown. */
-static int buscaDivisa(const char *cod, char divisas[][3][64], int n)
+typedef struct { char alfa[4]; double cambio; } Divisa;
+
+/* Currency by numeric or alphabetic code, from divisas.txt: 1 if known. */
+static int buscaDivisa(const char *cod, Divisa *d)
 {
-    int i;
-    for (i = 0; !VACIO(cod) && i < n; i++)
-        if (!strcmp(divisas[i][0], cod) || !strcasecmp(divisas[i][1], cod)) return i;
-    return -1;
+    char divisas[32][3][64];
+    int n = leeFichero("divisas.txt", divisas, 32), i;
+    for (i = 0; !VACIO(cod) && i < n; i++) {
+        if (!strcmp(divisas[i][0], cod) || !strcasecmp(divisas[i][1], cod)) {
+            copiaCampo(d->alfa, sizeof d->alfa, divisas[i][1]);
+            d->cambio = atof(divisas[i][2]);
+            return 1;
+        }
+    }
+    return 0;
 }
 
 /* ---- operations ---- */
@@ -323,6 +331,17 @@ static Oper *nuevaOper(const char *tipo, long cents, const char *tarjeta, const 
     if (VACIO(pedido)) snprintf(o->pedido, sizeof o->pedido, "%06ld%06ld", (long)(time(NULL) % 1000000), g_seq % 1000000);
     else copiaCampo(o->pedido, sizeof o->pedido, pedido);
     return o;
+}
+
+/* The operation's day as AAAAMMDD. */
+static void diaOper(const Oper *o, char dia[9])
+{
+    snprintf(dia, 9, "%.4s%.2s%.2s", o->fecha, o->fecha + 5, o->fecha + 8);
+}
+
+static Oper *ultima(int indice)
+{
+    return indice >= 0 ? g_ops[indice] : NULL;
 }
 
 static Oper *buscaOper(const char *pedido, const char *rts, const char *terminal)
@@ -353,16 +372,21 @@ static Oper *autoriza(const char *tipo, long cents, const char *tarjeta, const c
     return o;
 }
 
-static int convierte(Oper *o, const char *cod, char *out, int tam)
+static int convierte(Oper *o, const Divisa *d, char *out, int tam)
 {
-    char divisas[32][3][64];
-    int i = buscaDivisa(cod, divisas, leeFichero("divisas.txt", divisas, 32));
-    if (i < 0) return fallo(ARGUMENTO, "Divisa desconocida", out, tam);
     if (!o) return fallo(NO_ENCONTRADO, "No hay operación que convertir", out, tam);
-    copiaCampo(o->divisa, sizeof o->divisa, divisas[i][1]);
-    o->cambio = atof(divisas[i][2]);
+    copiaCampo(o->divisa, sizeof o->divisa, d->alfa);
+    o->cambio = d->cambio;
     o->importeDivisa = llround(o->importe * o->cambio);
     return responde(o, out, tam);
+}
+
+/* The last operation of a kind (indice into the operations) converted into the currency. */
+static int convierteUltima(int indice, const char *cod, char *out, int tam)
+{
+    Divisa d;
+    if (!buscaDivisa(cod, &d)) return fallo(ARGUMENTO, "Divisa desconocida", out, tam);
+    return convierte(ultima(indice), &d, out, tam);
 }
 
 static int pagoPinPad(const char *imp, const char *factura, const char *tipo, char *out, int tam)
@@ -395,11 +419,6 @@ static int devSinOrig(const char *tarjeta, int vigente, long cents, const char *
     if (!vigente || !luhn(tarjeta)) copiaCampo(d->estado, sizeof d->estado, "DENEGADA");
     else g_ultDevol = g_ultOper;
     return responde(d, out, tam);
-}
-
-static Oper *ultima(int indice)
-{
-    return indice >= 0 ? g_ops[indice] : NULL;
 }
 
 /* ---- library ---- */
@@ -473,8 +492,12 @@ int fnDllGetResultOper(char *out, int tam)
 {
     int res;
     pthread_mutex_lock(&g_mutex);
-    copia("", out, tam);
-    res = g_hayResultado ? copia(g_resultado.s, out, tam) : NO_ENCONTRADO;
+    if (g_hayResultado) {
+        res = copia(g_resultado.s, out, tam);
+    } else {
+        copia("", out, tam);
+        res = NO_ENCONTRADO;
+    }
     pthread_mutex_unlock(&g_mutex);
     return res;
 }
@@ -612,23 +635,23 @@ int fnDllCancelaOperPinPad(void)
 
 int fnDllOperPinPadDCC(const char *imp, const char *factura, const char *tipo, const char *divisa, char *out, int tam)
 {
-    char divisas[32][3][64];
+    Divisa d;
     long cents = importe(imp);
     Oper *o;
     ENTRA;
     INICIADO(out, tam);
-    if (cents < 0 || !tipoPago(tipo) || buscaDivisa(divisa, divisas, leeFichero("divisas.txt", divisas, 32)) < 0)
+    if (cents < 0 || !tipoPago(tipo) || !buscaDivisa(divisa, &d))
         return fallo(ARGUMENTO, "Importe, tipo o divisa no válidos", out, tam);
     o = autoriza(tipo, cents, tarjetaPinPad(), factura);
     if (strcmp(o->estado, "AUTORIZADA")) return responde(o, out, tam);
-    return convierte(o, divisa, out, tam);
+    return convierte(o, &d, out, tam);
 }
 
 int fnDllOperManualDCC(const char *divisa, char *out, int tam)
 {
     ENTRA;
     INICIADO(out, tam);
-    return convierte(ultima(g_ultManual), divisa, out, tam);
+    return convierteUltima(g_ultManual, divisa, out, tam);
 }
 
 int fnDLLContPeticionOperacion(int continuar, char *out, int tam)
@@ -678,7 +701,7 @@ int fnDllOperComContableDCC(const char *divisa, char *out, int tam)
 {
     ENTRA;
     INICIADO(out, tam);
-    return convierte(ultima(g_ultDevol), divisa, out, tam);
+    return convierteUltima(g_ultDevol, divisa, out, tam);
 }
 
 int fnDllOperAnulPreaut(const char *pedido, const char *rts, const char *factura, char *out, int tam)
@@ -732,14 +755,14 @@ int fnDllComContableTrjExt(const char *referencia, const char *imp, const char *
 int fnDllComContableTrjDCC(const char *divisa, const char *referencia, const char *imp, const char *factura,
                            const char *pedido, const char *rts, char *out, int tam)
 {
-    char divisas[32][3][64];
+    Divisa d;
     int res;
     ENTRA;
     INICIADO(out, tam);
-    if (buscaDivisa(divisa, divisas, leeFichero("divisas.txt", divisas, 32)) < 0) return fallo(ARGUMENTO, "Divisa desconocida", out, tam);
+    if (!buscaDivisa(divisa, &d)) return fallo(ARGUMENTO, "Divisa desconocida", out, tam);
     if ((res = devolucionConLectura(referencia, imp, factura, pedido, rts, out, tam)) != OK) return res;
     ENTRA;
-    return convierte(ultima(g_ultDevol), divisa, out, tam);
+    return convierte(ultima(g_ultDevol), &d, out, tam);
 }
 
 int fnDllOperPagoTjtArchivo(const char *pedido, const char *rts, const char *factura, char *out, int tam)
@@ -802,7 +825,7 @@ int fnDllOperConsulta(const char *pedido, const char *rts, const char *factura, 
         return fallo(ARGUMENTO, "Filtros de la consulta no válidos", out, tam);
     for (i = 0; i < g_nops; i++) {
         o = g_ops[i];
-        snprintf(dia, sizeof dia, "%.4s%.2s%.2s", o->fecha, o->fecha + 5, o->fecha + 8);
+        diaOper(o, dia);
         if ((!VACIO(pedido) && strcmp(pedido, o->pedido)) || (!VACIO(rts) && strcmp(rts, o->rts))
             || (!VACIO(factura) && strcmp(factura, o->factura))
             || (!VACIO(fechaIni) && strcmp(dia, fechaIni) < 0) || (!VACIO(fechaFin) && strcmp(dia, fechaFin) > 0)
@@ -829,7 +852,7 @@ static void totales(const char *nombre, const char *fecha, char marca)
     Oper *o;
     for (i = 0; i < g_nops; i++) {
         o = g_ops[i];
-        snprintf(dia, sizeof dia, "%.4s%.2s%.2s", o->fecha, o->fecha + 5, o->fecha + 8);
+        diaOper(o, dia);
         if (strcmp(dia, fecha) || strcmp(o->estado, "AUTORIZADA")) continue;
         if (marca == 'O' ? (o->tarjeta[0] == '4' || o->tarjeta[0] == '5') : (marca && o->tarjeta[0] != marca)) continue;
         if (pagoAprobado(o)) {
