@@ -27,9 +27,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void IniciaYParaLaLibreria(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 Assert.Equal("Para TpvPc Latente", Texto(cliente, "btnIniLatente"));
                 Assert.False(Campo<TextBox>(cliente, "txtComercio").Enabled);
                 Assert.Equal("[182]", Texto(cliente, "lblValorCSB"));
@@ -45,7 +44,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.Equal("Inicia TpvPc Latente", Texto(cliente, "btnIniLatente"));
                 Assert.True(Campo<TextBox>(cliente, "txtComercio").Enabled);
                 Assert.Equal("[-1]", Texto(cliente, "lblValorCSB"));
-                cliente.Close();
             });
         }
 
@@ -88,13 +86,11 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void ValidaActualizacionDisponible(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string respuesta = Mensaje(() => Enlace(cliente, "lnkActDisp"));
                 Assert.Equal("1", Valor(respuesta, "versionActual"));
                 Assert.Equal("N", Valor(respuesta, "actualizacionDisponible"));
-                cliente.Close();
             });
         }
 

@@ -25,9 +25,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void DevolucionYSuDCC(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "10.00");
                 string r = Contable(cliente, "lnkDevolucion", pago, "4.00", f =>
                 {
@@ -39,7 +38,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.Equal("4.00", Valor(r, "importe"));
                 Assert.Equal("4.34", Valor(r, "importeDivisa"));
                 Assert.Equal(Valor(pago, "identificadorRTS"), Valor(r, "rtsOriginal"));
-                cliente.Close();
             });
         }
 
@@ -48,14 +46,12 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void ConfirmacionDePreautorizacion(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string preaut = FrmPagoPinPadTests.Pago(cliente, "PREAUTORIZACION", "10.00");
                 string r = Contable(cliente, "linkConfirmacion", preaut, "8.00");
                 Assert.Equal("CONFIRMACION", Valor(r, "tipoOperacion"));
                 Assert.Equal("8.00", Valor(r, "importe"));
-                cliente.Close();
             });
         }
 
@@ -64,14 +60,12 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void AnulacionDePreautorizacion(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string preaut = FrmPagoPinPadTests.Pago(cliente, "PREAUTORIZACION", "10.00");
                 string r = Contable(cliente, "lnkAnulPreaut", preaut, "");
                 Assert.Equal("ANULACION", Valor(r, "tipoOperacion"));
                 Assert.Equal("10.00", Valor(r, "importe"));
-                cliente.Close();
             });
         }
 
@@ -80,15 +74,13 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void ReemplazoDePreautorizacion(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string preaut = FrmPagoPinPadTests.Pago(cliente, "PREAUTORIZACION", "10.00");
                 string r = Contable(cliente, "linkLabel1", preaut, "12.00");
                 Assert.Equal("PREAUTORIZACION", Valor(r, "tipoOperacion"));
                 Assert.Equal("12.00", Valor(r, "importe"));
                 Assert.Equal(Valor(preaut, "identificadorRTS"), Valor(r, "identificadorRTS"));
-                cliente.Close();
             });
         }
 
@@ -97,9 +89,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void DevolucionConLecturaYSuDCC(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "10.00");
                 string r = Pantalla<frmComContable>(cliente, "lnkDevolucionPinpad", f =>
                 {
@@ -115,7 +106,6 @@ namespace ClienteTpvpcLatente.Tests
                 });
                 Assert.Equal("DEVOLUCION", Valor(r, "tipoOperacion"));
                 Assert.Equal("1.88", Valor(r, "importeDivisa"));
-                cliente.Close();
             });
         }
 
@@ -124,16 +114,14 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void RepetirPagoConTarjetaEnArchivo(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "6.40", "lnkPagoEntMan");
                 string r = Contable(cliente, "lnkRepitePagoTjtArchivo", pago, "");
                 Assert.Equal("PAGO", Valor(r, "tipoOperacion"));
                 Assert.Equal("6.40", Valor(r, "importe"));
                 Assert.Equal(Valor(pago, "tarjeta"), Valor(r, "tarjeta"));
                 Assert.NotEqual(Valor(pago, "identificadorRTS"), Valor(r, "identificadorRTS"));
-                cliente.Close();
             });
         }
 
@@ -142,23 +130,20 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void UltimaOperacion(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "ANTICIPO_PAGO", "2.00");
                 string r = Pantalla<frmComContable>(cliente, "lnkDevolucion", f => Pulsa(f, "btnUltOper"));
                 Assert.StartsWith("Última Operación realizada", r);
                 Assert.Equal(Valor(pago, "identificadorRTS"), Valor(r, "identificadorRTS"));
-                cliente.Close();
             });
         }
 
         [Fact]
         public void RechazosDeLaComunicacionContable()
         {
-            Ejecuta(() =>
+            ConCliente(false, cliente =>
             {
-                frmCliente cliente = Cliente(false);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "10.00");
                 Func<string, string> codigo = r => r.Substring(r.LastIndexOf(' ') + 1);
                 Assert.Equal("0", Valor(Contable(cliente, "lnkDevolucion", pago, "10.00"), "codigoResultado"));
@@ -178,7 +163,6 @@ namespace ClienteTpvpcLatente.Tests
                     Pulsa(f, "btnPago");
                 });
                 Assert.Equal("4", codigo(Contable(cliente, "lnkDevolucionPinpad", otraTarjeta, "1.00")));
-                cliente.Close();
             });
         }
     }

@@ -37,14 +37,12 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void ConsultaDeOperaciones(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "3.00");
                 string r = Consulta(cliente, Valor(pago, "pedido"));
                 Assert.Equal("1", Valor(r, "numOperaciones"));
                 Assert.Equal(Valor(pago, "identificadorRTS"), Valor(r, "identificadorRTS"));
-                cliente.Close();
             });
         }
 
@@ -53,9 +51,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void ConsultaDeTotales(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string hoy = DateTime.Today.ToString("yyyyMMdd");
                 string antes = Totales(cliente, hoy);
                 FrmPagoPinPadTests.Pago(cliente, "PAGO", "3.00");
@@ -63,7 +60,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.Equal(3.00m, Neto(despues, "totales") - Neto(antes, "totales"));
                 Assert.Equal(3.00m, Neto(despues, "totalesVisa") - Neto(antes, "totalesVisa"));
                 Assert.Equal(0m, Neto(despues, "totalesMastercard") - Neto(antes, "totalesMastercard"));
-                cliente.Close();
             });
         }
 
@@ -76,9 +72,8 @@ namespace ClienteTpvpcLatente.Tests
         [Fact]
         public void FiltrosYErroresDeLasConsultas()
         {
-            Ejecuta(() =>
+            ConCliente(false, cliente =>
             {
-                frmCliente cliente = Cliente(false);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "3.00");
                 string pedido = Valor(pago, "pedido");
                 Assert.Equal("0", Valor(Consulta(cliente, pedido, DateTime.Today.AddDays(1).ToString("yyyyMMdd")), "numOperaciones"));
@@ -88,7 +83,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.EndsWith("Código:  2", Consulta(cliente, pedido, "2026-12-1"));
                 Assert.EndsWith("Código:  2", Consulta(cliente, pedido, "", "4"));
                 Assert.EndsWith("Código:  2", Totales(cliente, ""));
-                cliente.Close();
             });
         }
     }

@@ -13,9 +13,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void DevolucionSinOriginalManualYSuDCC(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string r = Pantalla<frmDevSinOrig>(cliente, "lnkDevSinOrig", f =>
                 {
                     Assert.True(Campo<TextBox>(f, "txtTarjeta").Enabled);
@@ -29,7 +28,6 @@ namespace ClienteTpvpcLatente.Tests
                 });
                 Assert.Equal("DEVOLUCION", Valor(r, "tipoOperacion"));
                 Assert.Equal("5.43", Valor(r, "importeDivisa"));
-                cliente.Close();
             });
         }
 
@@ -38,9 +36,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void DevolucionSinOriginalConLecturaYSuDCC(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string r = Pantalla<frmDevSinOrig>(cliente, "lnkDevSinOrigPinpad", f =>
                 {
                     Assert.False(Campo<TextBox>(f, "txtTarjeta").Enabled);
@@ -52,16 +49,14 @@ namespace ClienteTpvpcLatente.Tests
                 });
                 Assert.Equal("DEVOLUCION", Valor(r, "tipoOperacion"));
                 Assert.Equal("4.20", Valor(r, "importeDivisa"));
-                cliente.Close();
             });
         }
 
         [Fact]
         public void RechazosDeLaDevolucionSinOriginal()
         {
-            Ejecuta(() =>
+            ConCliente(false, cliente =>
             {
-                frmCliente cliente = Cliente(false);
                 Pantalla<frmDevSinOrig>(cliente, "lnkDevSinOrig", f =>
                 {
                     Func<string, string, string, string> devuelve = (tarjeta, caducidad, importe) =>
@@ -80,7 +75,6 @@ namespace ClienteTpvpcLatente.Tests
                     Pulsa(f, "cmdDCC");
                     Assert.EndsWith("Código:  2", Texto(f, "txtResult"));
                 });
-                cliente.Close();
             });
         }
     }

@@ -26,9 +26,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void PagoConPinPadYDatosAFT(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string r = Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Escribe(f, "txtAFTData", "cliente=Ana");
@@ -38,7 +37,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.Equal("1.01", Valor(r, "importe"));
                 Assert.Equal("454881******0003", Valor(r, "tarjeta"));
                 Assert.Equal("cliente=Ana", Valor(r, "datosAFT"));
-                cliente.Close();
             });
         }
 
@@ -47,9 +45,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void PagoManualConTarjetaYConToken(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string token = null;
                 string r = Pantalla<frmPagoPinPad>(cliente, Manual, f =>
                 {
@@ -66,7 +63,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.Equal("AUTORIZADA", Valor(r, "estado"));
                 Assert.Equal("7.50", Valor(r, "importe"));
                 Assert.Equal("554050******0004", Valor(r, "tarjeta"));
-                cliente.Close();
             });
         }
 
@@ -75,9 +71,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void PagoRecurrenteActivaYDesactivaElToken(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Campo<CheckBox>(f, "checkBox1").Checked = true;
@@ -87,7 +82,6 @@ namespace ClienteTpvpcLatente.Tests
                     Pulsa(f, "btnPago");
                     Assert.DoesNotContain("tokenRecurrente", Texto(f, "txtResult"));
                 });
-                cliente.Close();
             });
         }
 
@@ -96,9 +90,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void OperacionAsincronaConSusEventos(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string r = Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Pulsa(f, "btnOperAsinc");
@@ -108,7 +101,6 @@ namespace ClienteTpvpcLatente.Tests
                 Assert.Contains(activeX ? "Tarjeta Leida" : "La tarjeta se ha leido correctamente", r);
                 Assert.Contains("Transacción Finalizada", r);
                 Assert.Equal("AUTORIZADA", Valor(r, "estado"));
-                cliente.Close();
             });
         }
 
@@ -117,9 +109,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void CancelaLaOperacionAsincrona(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string r = Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Pulsa(f, "btnOperAsinc");
@@ -128,7 +119,6 @@ namespace ClienteTpvpcLatente.Tests
                 });
                 Assert.Contains("Error al realizar la Transacción", r);
                 Assert.Equal("5", Valor(r, "codigoResultado"));
-                cliente.Close();
             });
         }
 
@@ -137,9 +127,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void OperacionDCCConPinPadYManual(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string r = Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Escribe(f, "txtCodDivisa", "USD");
@@ -157,16 +146,14 @@ namespace ClienteTpvpcLatente.Tests
                 });
                 Assert.Equal("GBP", Valor(r, "divisa"));
                 Assert.Equal("16.80", Valor(r, "importeDivisa"));
-                cliente.Close();
             });
         }
 
         [Fact]
         public void ContinuaOperacionSiONo()
         {
-            Ejecuta(() =>
+            ConCliente(false, cliente =>
             {
-                frmCliente cliente = Cliente(false);
                 Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Pulsa(f, "btnPago");
@@ -177,7 +164,6 @@ namespace ClienteTpvpcLatente.Tests
                     Assert.StartsWith("Ha seleccionado cancelar la transacción", Texto(f, "txtResult"));
                     Assert.Equal("CANCELADA", Valor(Texto(f, "txtResult"), "estado"));
                 });
-                cliente.Close();
             });
         }
 
@@ -186,9 +172,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void AplazarPago(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string r = Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Pulsa(f, "btnPago");
@@ -196,7 +181,6 @@ namespace ClienteTpvpcLatente.Tests
                     Pulsa(f, "btnPagoAplaz");
                 });
                 Assert.Equal("2", Valor(r, "opcionPago"));
-                cliente.Close();
             });
         }
 
@@ -205,9 +189,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void LecturaPrivadaYLecturaToken(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 Pantalla<frmPagoPinPad>(cliente, PinPad, f =>
                 {
                     Pulsa(f, "button2");
@@ -222,16 +205,14 @@ namespace ClienteTpvpcLatente.Tests
                     Assert.StartsWith(activeX ? "Ax Token Tarjeta = " : "Token Tarjeta = ", Texto(f, "txtResult"));
                     Assert.Equal(token, Valor(Texto(f, "txtResult"), "tokenRecurrente"));
                 });
-                cliente.Close();
             });
         }
 
         [Fact]
         public void RechazosDelPago()
         {
-            Ejecuta(() =>
+            ConCliente(false, cliente =>
             {
-                frmCliente cliente = Cliente(false);
                 Pantalla<frmPagoPinPad>(cliente, Manual, f =>
                 {
                     Action<string, string> rechaza = (codigo, campo) =>
@@ -256,7 +237,6 @@ namespace ClienteTpvpcLatente.Tests
                     Pulsa(f, "btnOperDCC");
                     Assert.EndsWith("Código [2]", Texto(f, "txtResult"));
                 });
-                cliente.Close();
             });
         }
     }

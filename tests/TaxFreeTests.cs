@@ -27,9 +27,8 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void OperacionTaxFreeConProductos(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 TaxFree<frmTaxFree>(cliente, "20.00", f =>
                 {
                     ComboBox productos = Campo<ComboBox>(f, "cmbProducto1");
@@ -45,7 +44,6 @@ namespace ClienteTpvpcLatente.Tests
                     Assert.Equal("20.00", Valor(r, "importeOperacion"));
                     Assert.Equal("2.07", Valor(r, "devolucionTotal"));
                 });
-                cliente.Close();
             });
         }
 
@@ -103,24 +101,21 @@ namespace ClienteTpvpcLatente.Tests
         [InlineData(true)]
         public void OperacionTaxFreeMultiIVA(bool activeX)
         {
-            Ejecuta(() =>
+            ConCliente(activeX, cliente =>
             {
-                frmCliente cliente = Cliente(activeX);
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "30.00");
                 string r = MultiIVA(cliente, "30.00", Valor(pago, "identificadorRTS"), "US");
                 Assert.StartsWith("Realizando Petición de Operación TaxFree...", r);
                 Assert.Equal("2.50", Valor(r, "devolucionTotal"));
                 Assert.Equal(Valor(pago, "identificadorRTS"), Valor(r, "rtsOriginal"));
-                cliente.Close();
             });
         }
 
         [Fact]
         public void RechazosDelTaxFree()
         {
-            Ejecuta(() =>
+            ConCliente(false, cliente =>
             {
-                frmCliente cliente = Cliente(false);
                 Assert.EndsWith("Código [6]", MultiIVA(cliente, "20.00", "", "US"));
                 Assert.EndsWith("Código [3]", MultiIVA(cliente, "30.00", "0", "US"));
                 Assert.EndsWith("Código [2]", MultiIVA(cliente, "30.00", "", ""));
@@ -135,7 +130,6 @@ namespace ClienteTpvpcLatente.Tests
                 Dialogo<ClsInputBox>(() => Enlace(cliente, "lnkOperTaxFree"), caja => Pulsa(caja, "cmdCancelar"));
                 foreach (Form f in Application.OpenForms) abierta |= f is ClsTaxFreeBase;
                 Assert.False(abierta);
-                cliente.Close();
             });
         }
     }

@@ -20,26 +20,24 @@ namespace ClienteTpvpcLatente.Tests
 
         static readonly BlockingCollection<Action> s_pruebas = new BlockingCollection<Action>();
 
-        /// <summary>Runs the test on the one UI thread of the tests, as the program runs under Application.Run.</summary>
+        /// <summary>The one UI thread of the tests, as the program runs under Application.Run.</summary>
+        static Ui()
+        {
+            Thread hilo = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                foreach (Action a in s_pruebas.GetConsumingEnumerable()) a();
+            });
+            hilo.IsBackground = true;
+            hilo.SetApartmentState(ApartmentState.STA);
+            hilo.Start();
+        }
+
+        /// <summary>Runs the test on the UI thread.</summary>
         public static void Ejecuta(Action prueba)
         {
             Exception error = null;
             ManualResetEvent hecho = new ManualResetEvent(false);
-            lock (s_pruebas)
-            {
-                if (s_pruebas.Count == 0 && !s_iniciado)
-                {
-                    Thread hilo = new Thread(() =>
-                    {
-                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                        foreach (Action a in s_pruebas.GetConsumingEnumerable()) a();
-                    });
-                    hilo.IsBackground = true;
-                    hilo.SetApartmentState(ApartmentState.STA);
-                    hilo.Start();
-                    s_iniciado = true;
-                }
-            }
             s_pruebas.Add(() =>
             {
                 try { prueba(); }
@@ -51,7 +49,16 @@ namespace ClienteTpvpcLatente.Tests
             if (error != null) throw new Exception(error.Message, error);
         }
 
-        static bool s_iniciado;
+        /// <summary>Runs the test on the main window started on a path, and closes it.</summary>
+        public static void ConCliente(bool activeX, Action<frmCliente> prueba)
+        {
+            Ejecuta(() =>
+            {
+                frmCliente cliente = Cliente(activeX);
+                prueba(cliente);
+                cliente.Close();
+            });
+        }
 
         public static T Campo<T>(object objeto, string nombre)
         {

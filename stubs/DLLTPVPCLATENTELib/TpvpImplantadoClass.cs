@@ -70,11 +70,14 @@ namespace DLLTPVPCLATENTELib
             return iRes;
         }
 
-        private static string NumSerie(LlamadaLibreria llamada)
+        /// <summary>
+        /// El texto que la librería deja en un buffer propio
+        /// </summary>
+        private static string Lee(LlamadaLibreria llamada, int iTam)
         {
-            string sNumSerie = "";
-            Responde(ref sNumSerie, llamada, 100);
-            return sNumSerie;
+            string sTexto = "";
+            Responde(ref sTexto, llamada, iTam);
+            return sTexto;
         }
 
         public int IniTpvpcLatente(string cComercio, string cTerminal, string cClaveFirma, string cConfPuerto, string cVersion)
@@ -94,22 +97,17 @@ namespace DLLTPVPCLATENTELib
 
         public string NumSerieTerminalFisico
         {
-            get { return NumSerie(ClsTpvpcLatente.fnDllGetNumSerieFisico); }
+            get { return Lee(ClsTpvpcLatente.fnDllGetNumSerieFisico, 100); }
         }
 
         public string NumSerieTerminalLogico
         {
-            get { return NumSerie(ClsTpvpcLatente.fnDllGetNumSerieLogico); }
+            get { return Lee(ClsTpvpcLatente.fnDllGetNumSerieLogico, 100); }
         }
 
         public string ResultOper
         {
-            get
-            {
-                string sResp = "";
-                Responde(ref sResp, ClsTpvpcLatente.fnDllGetResultOper);
-                return sResp;
-            }
+            get { return Lee(ClsTpvpcLatente.fnDllGetResultOper, ClsTpvpcLatente.TAM_BUFFER_RESP); }
         }
 
         public int ValidaReqActualizacion(ref string cXMLResp)
