@@ -325,7 +325,7 @@ namespace ClienteTpvpcLatente
 			if(m_sTipoOper.Equals("ANULACION")){		
 				// Operación de Anulación de Preautorización.	
 				if(m_bIntActiveX) {
-					m_tpvpcImplantado.OperAnulPreaut(txtPedido.Text,txtIdRTS.Text,txtFact.Text,ref mens1);
+					lRes = m_tpvpcImplantado.OperAnulPreaut(txtPedido.Text,txtIdRTS.Text,txtFact.Text,ref mens1);
 					xml_resp.Append(mens1);
 				}
 				else {
@@ -357,7 +357,7 @@ namespace ClienteTpvpcLatente
 			else if(m_sTipoOper.Equals("PAGO_TJT_ARCHIVO")) {	
 				// Operación de Pago con Tarjeta Externa. La respuesta de la Operación se devuelve por Archivo.	
 				if(m_bIntActiveX) {
-					m_tpvpcImplantado.TrataPetPagoTjtArchivo(txtPedido.Text,txtIdRTS.Text,txtFact.Text,ref mens1,ref lenResp);
+					lRes = m_tpvpcImplantado.TrataPetPagoTjtArchivo(txtPedido.Text,txtIdRTS.Text,txtFact.Text,ref mens1,ref lenResp);
 					xml_resp.Append(mens1);
 				} 
 				else {

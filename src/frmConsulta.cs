@@ -193,9 +193,9 @@ namespace ClienteTpvpcLatente
             // 
             // lblFechaIni
             // 
-            this.lblFechaIni.Location = new System.Drawing.Point(6, 106);
+            this.lblFechaIni.Location = new System.Drawing.Point(6, 100);
             this.lblFechaIni.Name = "lblFechaIni";
-            this.lblFechaIni.Size = new System.Drawing.Size(110, 16);
+            this.lblFechaIni.Size = new System.Drawing.Size(110, 28);
             this.lblFechaIni.TabIndex = 6;
             this.lblFechaIni.Text = "Fecha Inicial (AAAAMMDD) :";
             this.lblFechaIni.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -210,9 +210,9 @@ namespace ClienteTpvpcLatente
             // 
             // lblFechaFin
             // 
-            this.lblFechaFin.Location = new System.Drawing.Point(6, 134);
+            this.lblFechaFin.Location = new System.Drawing.Point(6, 128);
             this.lblFechaFin.Name = "lblFechaFin";
-            this.lblFechaFin.Size = new System.Drawing.Size(110, 16);
+            this.lblFechaFin.Size = new System.Drawing.Size(110, 28);
             this.lblFechaFin.TabIndex = 8;
             this.lblFechaFin.Text = "Fecha Final (AAAAMMDD) :";
             this.lblFechaFin.TextAlign = System.Drawing.ContentAlignment.MiddleRight;

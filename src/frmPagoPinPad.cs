@@ -838,6 +838,7 @@ namespace ClienteTpvpcLatente
             if (m_bIntActiveX)
             {
                 iRet = m_tpvpcImplantado.TrataOpcionesPago(this.txtCodPlazo.Text, ref strXmlResp);
+                m_sXmlResp.Length = 0;
                 m_sXmlResp.Append(strXmlResp);
             }
             else

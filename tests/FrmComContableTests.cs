@@ -139,16 +139,19 @@ namespace ClienteTpvpcLatente.Tests
             });
         }
 
-        [Fact]
-        public void RechazosDeLaComunicacionContable()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void RechazosDeLaComunicacionContable(bool activeX)
         {
-            ConCliente(false, cliente =>
+            ConCliente(activeX, cliente =>
             {
                 string pago = FrmPagoPinPadTests.Pago(cliente, "PAGO", "10.00");
                 Func<string, string> codigo = r => r.Substring(r.LastIndexOf(' ') + 1);
                 Assert.Equal("0", Valor(Contable(cliente, "lnkDevolucion", pago, "10.00"), "codigoResultado"));
                 Assert.Equal("6", codigo(Contable(cliente, "lnkDevolucion", pago, "0.01")));
                 Assert.Equal("3", codigo(Contable(cliente, "lnkDevolucion", pago.Replace(Valor(pago, "pedido"), "0"), "1.00")));
+                Assert.Equal("3", codigo(Contable(cliente, "lnkRepitePagoTjtArchivo", pago.Replace(Valor(pago, "pedido"), "0"), "")));
                 Assert.Equal("7", codigo(Contable(cliente, "linkConfirmacion", pago, "1.00")));
                 Assert.Equal("7", codigo(Contable(cliente, "lnkAnulPreaut", pago, "")));
 

@@ -67,6 +67,7 @@ namespace ClienteTpvpcLatente.Tests
                         Pulsa(f, "cmdAceptar");
                         return Texto(f, "txtResult");
                     };
+                    Assert.StartsWith("La Operación se realizó correctamente", devuelve("4548810000000003", "4912", "1.00"));
                     Assert.EndsWith("Código:  4", devuelve("4548810000000004", "4912", "1.00"));
                     Assert.EndsWith("Código:  4", devuelve("4548810000000003", "0101", "1.00"));
                     Assert.EndsWith("Código:  2", devuelve("4548810000000003", "4913", "1.00"));
@@ -74,6 +75,9 @@ namespace ClienteTpvpcLatente.Tests
                     Escribe(f, "txtDivisa", "");
                     Pulsa(f, "cmdDCC");
                     Assert.EndsWith("Código:  2", Texto(f, "txtResult"));
+                    Escribe(f, "txtDivisa", "USD");
+                    Pulsa(f, "cmdDCC");
+                    Assert.EndsWith("Código:  3", Texto(f, "txtResult"));
                 });
             });
         }

@@ -181,6 +181,7 @@ namespace ClienteTpvpcLatente.Tests
                     Pulsa(f, "btnPagoAplaz");
                 });
                 Assert.Equal("2", Valor(r, "opcionPago"));
+                Assert.Equal(r.IndexOf("<codigoResultado>"), r.LastIndexOf("<codigoResultado>"));
             });
         }
 
@@ -221,6 +222,7 @@ namespace ClienteTpvpcLatente.Tests
                         Assert.EndsWith("Código [" + codigo + "]", Texto(f, "txtResult"));
                         Escribe(f, campo, campo == "txtTarjeta" ? "4548810000000003" : campo == "txtCaduc" ? "4912" : "");
                     };
+                    Pulsa(f, "btnPago");
                     Escribe(f, "txtTarjeta", "4548810000000004");  // Luhn
                     rechaza("4", "txtTarjeta");
                     Escribe(f, "txtCaduc", "0101");                // caducada
@@ -236,6 +238,9 @@ namespace ClienteTpvpcLatente.Tests
                     Escribe(f, "txtCodDivisa", "XXX");
                     Pulsa(f, "btnOperDCC");
                     Assert.EndsWith("Código [2]", Texto(f, "txtResult"));
+                    Escribe(f, "txtCodDivisa", "USD");              // sin pago aprobado
+                    Pulsa(f, "btnOperDCC");
+                    Assert.EndsWith("Código [3]", Texto(f, "txtResult"));
                 });
             });
         }

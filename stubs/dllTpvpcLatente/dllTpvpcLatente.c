@@ -406,6 +406,7 @@ static int devuelve(Oper *o, long cents, const char *tarjeta, const char *factur
     copiaCampo(d->rtsOrig, sizeof d->rtsOrig, o->rts);
     if (strcmp(tarjeta, o->tarjeta)) {
         copiaCampo(d->estado, sizeof d->estado, "DENEGADA");
+        g_ultDevol = -1;
     } else {
         o->devuelto += cents;
         g_ultDevol = g_ultOper;
@@ -416,8 +417,8 @@ static int devuelve(Oper *o, long cents, const char *tarjeta, const char *factur
 static int devSinOrig(const char *tarjeta, int vigente, long cents, const char *factura, char *out, int tam)
 {
     Oper *d = nuevaOper("DEVOLUCION", cents, tarjeta, factura, NULL);
-    if (!vigente || !luhn(tarjeta)) copiaCampo(d->estado, sizeof d->estado, "DENEGADA");
-    else g_ultDevol = g_ultOper;
+    g_ultDevol = vigente && luhn(tarjeta) ? g_ultOper : -1;
+    if (g_ultDevol < 0) copiaCampo(d->estado, sizeof d->estado, "DENEGADA");
     return responde(d, out, tam);
 }
 
@@ -535,7 +536,7 @@ int fnDllOperManualExt(const char *tarjeta, const char *cad, const char *cvc2, c
     o = autoriza(tipo, cents, tarjeta, factura);
     if (!vigente || !soloDigitos(cvc2, 3, 4)) copiaCampo(o->estado, sizeof o->estado, "DENEGADA");
     if (!strcmp(o->estado, "AUTORIZADA")) g_ultManual = g_ultOper;
-    else o->token[0] = 0;
+    else { g_ultManual = -1; o->token[0] = 0; }
     return responde(o, out, tam);
 }
 
