@@ -37,10 +37,11 @@ namespace ClienteTpvpcLatente
 
             if (m_bIntActiveX)                                                  // ActiveX
             {
-                // The ActiveX path returns its XML through the ref string, which is then appended
-                // to m_sXmlResp. Both paths therefore leave the answer in the same buffer.
+                // The ActiveX path returns its XML through the ref string, which then replaces what
+                // m_sXmlResp held. Both paths therefore leave the answer in the same buffer.
                 iResultado = m_tpvpcImplantado.ConsultaProductosTaxFree(ref strProductos);  // Invocación ActiveX
 
+                m_sXmlResp.Length = 0;
                 m_sXmlResp.Append(strProductos);
             }
             else                                                                // DLL Inicializada

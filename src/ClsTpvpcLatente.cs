@@ -9,6 +9,7 @@
  * argument.
  */
 using System;
+using System.Security;
 using System.Text;
 using System.Xml;
 using System.Runtime.InteropServices;           // Uso de la dll
@@ -145,9 +146,9 @@ namespace ClienteTpvpcLatente
         public string montaXmlPetConfig()
         {
             // Builds the configuration XML by string concatenation in a fixed order: access block,
-            // modo, optional timeout, optional device block. The Length tests rely on the fields
-            // holding strings; setting any of these properties to null makes this method throw
-            // NullReferenceException.
+            // modo, optional timeout, optional device block, each value escaped as XML text. The
+            // Length tests rely on the fields holding strings; setting any of these properties to
+            // null makes this method throw NullReferenceException.
             string sXmlOper = "";
 
             sXmlOper = "<TPVPC_LATENTE>";
@@ -160,11 +161,11 @@ namespace ClienteTpvpcLatente
                 // <clave></clave>.
                 sXmlOper += "<accesoUsuario>";
                 sXmlOper += "<usuario>";
-                sXmlOper += m_strUsuario;
+                sXmlOper += SecurityElement.Escape(m_strUsuario);
                 sXmlOper += "</usuario>";
 
                 sXmlOper += "<clave>";
-                sXmlOper += m_strClaveUsr;
+                sXmlOper += SecurityElement.Escape(m_strClaveUsr);
                 sXmlOper += "</clave>";
                 sXmlOper += "</accesoUsuario>";
             }
@@ -174,13 +175,13 @@ namespace ClienteTpvpcLatente
                 // yields its element, empty.
                 sXmlOper += "<datosComercio>";
                 sXmlOper += "<comercio>";
-                sXmlOper += m_strComercio;
+                sXmlOper += SecurityElement.Escape(m_strComercio);
                 sXmlOper += "</comercio>";
                 sXmlOper += "<terminal>";
-                sXmlOper += m_strTerminal;
+                sXmlOper += SecurityElement.Escape(m_strTerminal);
                 sXmlOper += "</terminal>";
                 sXmlOper += "<clave>";
-                sXmlOper += m_strClaveFirma;
+                sXmlOper += SecurityElement.Escape(m_strClaveFirma);
                 sXmlOper += "</clave>";
                 sXmlOper += "</datosComercio>";
             }
@@ -193,14 +194,14 @@ namespace ClienteTpvpcLatente
 
             // modo is written even when Modo is empty, giving <modo></modo>.
             sXmlOper += "<modo>";           // Siempre presente
-            sXmlOper += m_strModo;  
+            sXmlOper += SecurityElement.Escape(m_strModo);  
             sXmlOper += "</modo>";
 
             // An empty TimeOut leaves the element out rather than sending an empty one.
             if (m_strTimeOut.Length > 0)    // Cuando se omite se usa el valor por defecto
             {
                 sXmlOper += "<timeout>";
-                sXmlOper += m_strTimeOut;
+                sXmlOper += SecurityElement.Escape(m_strTimeOut);
                 sXmlOper += "</timeout>";
             }
                         
@@ -210,19 +211,19 @@ namespace ClienteTpvpcLatente
             {
                 sXmlOper += "<confDispositivo>";
                 sXmlOper += "<puerto>";
-                sXmlOper += m_strConfPuerto;
+                sXmlOper += SecurityElement.Escape(m_strConfPuerto);
                 sXmlOper += "</puerto>";
                 // Version has no check of its own. With ConfPuertoDisp "X" and no version, the
                 // block contains <puerto>X</puerto><version></version>.
                 sXmlOper += "<version>";
-                sXmlOper += m_strVersion;
+                sXmlOper += SecurityElement.Escape(m_strVersion);
                 sXmlOper += "</version>";
                 // timeoutIni needs both a non-empty port and a non-empty TimeOutIni; otherwise
                 // confDispositivo closes without it.
                 if (m_strTimeOutIni.Length > 0)     // Timeout configuración inicial
                 {
                     sXmlOper += "<timeoutIni>";
-                    sXmlOper += m_strTimeOutIni;
+                    sXmlOper += SecurityElement.Escape(m_strTimeOutIni);
                     sXmlOper += "</timeoutIni>";
                 } 
                 sXmlOper += "</confDispositivo>";

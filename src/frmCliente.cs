@@ -95,6 +95,7 @@ namespace ClienteTpvpcLatente
             txtClaveFirma.Enabled = bActivar;
             txtConfPuerto.Enabled = bActivar;
             txtVersion.Enabled = bActivar;
+            chkModActiveX.Enabled = bActivar;
         }
 
         /// <summary>
@@ -699,13 +700,13 @@ namespace ClienteTpvpcLatente
                     this.m_bInicializado = false;
                 }
                 //TAREA-2975 CSB PARA TPVPC LATENTE PLATAFORMA IMPLANTADO
-                if (chkModActiveX.Checked)
+                if (this.m_bInicializado && chkModActiveX.Checked)
                 {
                     lblValorCSB.Text = "[" + g_tpvpcImplantado.CSB.ToString() + "]";
                     lblValorSerieFisico.Text = "[" + g_tpvpcImplantado.NumSerieTerminalFisico + "]";
                     lblValorSerieLogico.Text = "[" + g_tpvpcImplantado.NumSerieTerminalLogico + "]";
                 }
-                else
+                else if (this.m_bInicializado)
                 {
                 StringBuilder unNumSerieTerminal = new StringBuilder(100);
                     lblValorCSB.Text = "[" + ClsTpvpcLatente.fnDllGetCSB().ToString() + "]";
@@ -752,7 +753,7 @@ namespace ClienteTpvpcLatente
             {
                 if (chkModActiveX.Checked)
                 {
-                    g_tpvpcImplantado.ParaTpvpcLatente();
+                    if (g_tpvpcImplantado != null) g_tpvpcImplantado.ParaTpvpcLatente();
                 }
                 else {
                     ClsTpvpcLatente.fnDllParaTpvpcLatente();
@@ -972,9 +973,10 @@ namespace ClienteTpvpcLatente
             formTaxFree.m_bIntActiveX = chkModActiveX.Checked;
             sValorImporte = ClsInputBox.Show("Importe Operación TaxFree en Efectivo", "Introduzca Importe x.xx ", FormStartPosition.CenterScreen);
             
-            if (sValorImporte!=null && sValorImporte.Length>0)
+            double dImporte;
+            if (sValorImporte!=null && sValorImporte.Length>0 && Double.TryParse(sValorImporte.Replace(',','.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dImporte))
             {
-                formTaxFree.Importe = Double.Parse(sValorImporte.Replace('.',','));
+                formTaxFree.Importe = dImporte;
                 formTaxFree.ShowDialog();
             }
         }

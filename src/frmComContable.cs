@@ -452,7 +452,7 @@ namespace ClienteTpvpcLatente
         {
 			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(10240);
 			String mens1;
-			int    lRes = 0;
+			int    lRes = -1;
 			mens1 = xml_resp.ToString();		// Creación del parámetro complejo XML de respuesta.
 
 			if (m_sTipoOper.Equals("DEVOLUCION"))

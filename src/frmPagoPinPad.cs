@@ -89,7 +89,7 @@ namespace ClienteTpvpcLatente
                     this.Refresh();
                     break;
                 case 2: // Actualizacion Claves OK
-                    txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\rx0a";
+                    txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\r\n";
                     this.Refresh();
                     break;
                 case 3: // Fin de transaccion
@@ -564,13 +564,13 @@ namespace ClienteTpvpcLatente
 
         private void tpvpcimpl_CargandoClaves()
         {
-            txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\rx0a";
+            txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\r\n";
             this.Refresh();
         }
 
         private void tpvpcimpl_DivisaSeleccionada()
         {
-            txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\rx0a";
+            txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\r\n";
             this.Refresh();
         }
 
@@ -885,7 +885,7 @@ namespace ClienteTpvpcLatente
             if (docXml.SelectSingleNode("//resultadoOperacion/taxFree") != null)
             {
                 formTaxFree.IdRTSOrig = docXml.SelectSingleNode("//resultadoOperacion/identificadorRTS").InnerText;
-                formTaxFree.Importe = double.Parse(docXml.SelectSingleNode ("//resultadoOperacion/importe").InnerText.Replace(".", ","));
+                formTaxFree.Importe = double.Parse(docXml.SelectSingleNode ("//resultadoOperacion/importe").InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 formTaxFree.ShowDialog();
             }
         }
@@ -976,7 +976,7 @@ namespace ClienteTpvpcLatente
                 if (docXml.SelectSingleNode("//resultadoOperacion/taxFree") != null)
                 {
                     formTaxFreeMultiIVA.IdRTSOrig = docXml.SelectSingleNode("//resultadoOperacion/identificadorRTS").InnerText;
-                    formTaxFreeMultiIVA.Importe = double.Parse(docXml.SelectSingleNode("//resultadoOperacion/importe").InnerText.Replace(".", ","));
+                    formTaxFreeMultiIVA.Importe = double.Parse(docXml.SelectSingleNode("//resultadoOperacion/importe").InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     formTaxFreeMultiIVA.ShowDialog();
                 }
             }

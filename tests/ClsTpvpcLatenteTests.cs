@@ -27,6 +27,9 @@ namespace ClienteTpvpcLatente.Tests
             Assert.Equal("<TPVPC_LATENTE><datosConf><accesoUsuario><usuario>ana</usuario><clave>x</clave></accesoUsuario><modo>1</modo>"
                          + "<timeout>30000</timeout><confDispositivo><puerto>COM1</puerto><version></version><timeoutIni>500</timeoutIni>"
                          + "</confDispositivo></datosConf></TPVPC_LATENTE>", cls.montaXmlPetConfig());
+
+            cls.ClaveUsuario = "a<b>&c";
+            Assert.Contains("<clave>a&lt;b&gt;&amp;c</clave>", cls.montaXmlPetConfig());
         }
     }
 }

@@ -43,7 +43,7 @@ namespace ClienteTpvpcLatente.Tests
                 Pulsa(cliente, "btnIniLatente");
                 Assert.Equal("Inicia TpvPc Latente", Texto(cliente, "btnIniLatente"));
                 Assert.True(Campo<TextBox>(cliente, "txtComercio").Enabled);
-                Assert.Equal("[-1]", Texto(cliente, "lblValorCSB"));
+                Assert.Equal("", Texto(cliente, "lblValorCSB"));
             });
         }
 

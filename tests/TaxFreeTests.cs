@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using ClienteTpvpcLatente;
 using Xunit;
@@ -29,21 +32,33 @@ namespace ClienteTpvpcLatente.Tests
         {
             ConCliente(activeX, cliente =>
             {
-                TaxFree<frmTaxFree>(cliente, "20.00", f =>
+                // the amount typed on a machine whose culture reads the comma as a group separator
+                CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                try
                 {
-                    ComboBox productos = Campo<ComboBox>(f, "cmbProducto1");
-                    Assert.Equal(4, productos.Items.Count);
-                    productos.SelectedIndex = 1;
-                    Assert.Equal("4", Texto(f, "lblTipoIVA1"));
-                    Escribe(f, "txtImporte1", "10.40");
-                    Escribe(f, "txtCantidad1", "2");
-                    Campo<ComboBox>(f, "cmbProducto2").SelectedIndex = 0;
-                    Escribe(f, "txtImporte2", "9.60");
-                    Pulsa(f, "btnOperTF");
-                    string r = Texto(f, "txtResult");
-                    Assert.Equal("20.00", Valor(r, "importeOperacion"));
-                    Assert.Equal("2.07", Valor(r, "devolucionTotal"));
-                });
+                    TaxFree<frmTaxFree>(cliente, "20,00", f =>
+                    {
+                        ComboBox productos = Campo<ComboBox>(f, "cmbProducto1");
+                        Assert.Equal(4, productos.Items.Count);
+                        f.cargaListaProductos();
+                        Assert.Single(Regex.Matches(Texto(f, "txtResult"), "PRODUCTOS_TAXFREE"));
+                        productos.SelectedIndex = 1;
+                        Assert.Equal("4", Texto(f, "lblTipoIVA1"));
+                        Escribe(f, "txtImporte1", "10.40");
+                        Escribe(f, "txtCantidad1", "2");
+                        Campo<ComboBox>(f, "cmbProducto2").SelectedIndex = 0;
+                        Escribe(f, "txtImporte2", "9.60");
+                        Pulsa(f, "btnOperTF");
+                        string r = Texto(f, "txtResult");
+                        Assert.Equal("20.00", Valor(r, "importeOperacion"));
+                        Assert.Equal("2.07", Valor(r, "devolucionTotal"));
+                    });
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = cultura;
+                }
             });
         }
 
@@ -128,6 +143,11 @@ namespace ClienteTpvpcLatente.Tests
                 });
                 bool abierta = false;
                 Dialogo<ClsInputBox>(() => Enlace(cliente, "lnkOperTaxFree"), caja => Pulsa(caja, "cmdCancelar"));
+                Dialogo<ClsInputBox>(() => Enlace(cliente, "lnkOperTaxFree"), caja =>
+                {
+                    Escribe(caja, "txtValor", "veinte");
+                    Pulsa(caja, "cmdAceptar");
+                });
                 foreach (Form f in Application.OpenForms) abierta |= f is ClsTaxFreeBase;
                 Assert.False(abierta);
             });
