@@ -21,7 +21,7 @@ namespace ClienteTpvpcLatente
 		private System.ComponentModel.Container components = null;
 		public System.Windows.Forms.TextBox txtResult;
         private System.Text.StringBuilder m_sXmlResp = new System.Text.StringBuilder(10240);
-		private bool m_bRecurrente1;
+		private bool m_bRecurrente;
         public ClsTpvpcLatente m_clsTpvpc;
         public bool m_bIntActiveX = true;
         
@@ -631,7 +631,7 @@ namespace ClienteTpvpcLatente
             this.Refresh();
         }
 
-        private void tpvpciml_HayFirma()
+        private void tpvpcimpl_HayFirma()
         {
             txtResult.Text = txtResult.Text + "Es necesario que el Titular realizar firma en PinPad " + "\r\n";
             this.Refresh();
@@ -903,7 +903,7 @@ namespace ClienteTpvpcLatente
                 StringBuilder comer = new StringBuilder();
                 StringBuilder termi = new StringBuilder();
                 StringBuilder ped = new StringBuilder();
-                StringBuilder fsent = new StringBuilder();
+                StringBuilder clave = new StringBuilder();
                 StringBuilder ffirma = new StringBuilder();
 
                 docXml.LoadXml(strIni);
@@ -912,7 +912,7 @@ namespace ClienteTpvpcLatente
                 comer.Append(docXml.SelectSingleNode("//resultadoOperacion/comercio").InnerText);
                 termi.Append(docXml.SelectSingleNode("//resultadoOperacion/terminal").InnerText);
                 ped.Append(docXml.SelectSingleNode("//resultadoOperacion/pedido").InnerText);
-                fsent.Append(strClaveFirma);
+                clave.Append(strClaveFirma);
                 string strFechaOper = docXml.SelectSingleNode("//resultadoOperacion/fechaOperacion").InnerText;
                 string format = "yyyy-MM-dd HH:mm:ss";
                 string format1 = "ddMMyyHHmm";
@@ -920,7 +920,7 @@ namespace ClienteTpvpcLatente
                 ffirma.Append(dte.ToString(format1));
                 bool bInicializado = false;
                 ClsBoligrafo.definirWebServiceURL(m_strEntorno + "/firma/services/SerClsWSFirma");
-                int iRet = ClsBoligrafo.iniciaProcesoFirma(comer, termi, cons, ped, ffirma, fsent);
+                int iRet = ClsBoligrafo.iniciaProcesoFirma(comer, termi, cons, ped, ffirma, clave);
                 if (iRet == 0)
                 {
                     bInicializado = true;
@@ -984,10 +984,10 @@ namespace ClienteTpvpcLatente
 
         private void checkBox1_CheckedChanged(object sender, EventArgs e)
         {
-            m_bRecurrente1 = checkBox1.Checked;
+            m_bRecurrente = checkBox1.Checked;
             if (m_bIntActiveX)
             {
-                if (m_bRecurrente1)
+                if (m_bRecurrente)
                 {
                     m_tpvpcImplantado.ActivaRecurrente();
                 }
@@ -998,7 +998,7 @@ namespace ClienteTpvpcLatente
             }
             else
             {
-                if (m_bRecurrente1)
+                if (m_bRecurrente)
                 {
                     ClsTpvpcLatente.fnDllActivaRecurrente();
                 }

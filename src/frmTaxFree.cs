@@ -162,7 +162,7 @@ namespace ClienteTpvpcLatente
 		private void btnOperTF_Click (object sender, EventArgs e)
 		{
 			int			iRetorno	= 0;
-			string		vut = new StringBuilder(10240).ToString();
+			string		strXmlResp = new StringBuilder(10240).ToString();
 			
 			txtResult.Text = "Realizando Petición de Operación TaxFree...";
 			// Refresh repaints at once, so the waiting message is visible while the synchronous
@@ -177,10 +177,10 @@ namespace ClienteTpvpcLatente
 				iRetorno = m_tpvpcImplantado.OperTaxFree(getValorTaxFree(1), txtCantidad1.Text, txtImporte1.Text, 
 																getValorTaxFree(2), txtCantidad2.Text, txtImporte2.Text, 
 																getValorTaxFree(3), txtCantidad3.Text, txtImporte3.Text, 
-																lblImporte.Text, lblIdRTS.Text, ref vut);
+																lblImporte.Text, lblIdRTS.Text, ref strXmlResp);
 				// The COM call returns its reply through the ref string, so the reply is wrapped
 				// in a new StringBuilder and both paths are read from m_sXmlResp afterwards.
-				m_sXmlResp = new StringBuilder(vut);
+				m_sXmlResp = new StringBuilder(strXmlResp);
 			} else
 			{
 				// Passes the existing m_sXmlResp with 10240 as the size argument. Unlike on the

@@ -51,7 +51,7 @@ namespace ClienteTpvpcLatente
 		private void btnOperTF_Click(object sender, EventArgs e)
 		{
 			int			iRetorno	= 0;
-			string		vut = new StringBuilder(10240).ToString();
+			string		strXmlResp = new StringBuilder(10240).ToString();
 			
 			txtResult.Text = "Realizando Petición de Operación TaxFree...";
 			Refresh();
@@ -60,8 +60,8 @@ namespace ClienteTpvpcLatente
 			{
 				// Quantity and country are sent as typed. The amount is formatted as in the label,
 				// so a comma culture's '12,50' is sent as '12.50'.
-				iRetorno = m_tpvpcImplantado.OperTaxFreeInterno(txtCantidad1.Text, txtPais.Text, Importe.ToString("F").Replace(',', '.'),IdRTSOrig, ref vut);
-				m_sXmlResp = new StringBuilder(vut);
+				iRetorno = m_tpvpcImplantado.OperTaxFreeInterno(txtCantidad1.Text, txtPais.Text, Importe.ToString("F").Replace(',', '.'),IdRTSOrig, ref strXmlResp);
+				m_sXmlResp = new StringBuilder(strXmlResp);
 			} else
 			{
 				iRetorno	= ClsTpvpcLatente.fnDLLOperTaxFreeInterno ( txtCantidad1.Text, txtPais.Text,Importe.ToString("F").Replace(',', '.'), IdRTSOrig, m_sXmlResp, 10240 );				

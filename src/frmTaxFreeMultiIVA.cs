@@ -59,7 +59,7 @@ namespace ClienteTpvpcLatente
 		private void btnOperTF_Click(object sender, EventArgs e)
 		{
 			int			iRetorno	= 0;
-			string		vut = new StringBuilder(10240).ToString();
+			string		strXmlResp = new StringBuilder(10240).ToString();
 
 			txtResult.Text = "Realizando Petición de Operación TaxFree...";
 			Refresh();
@@ -69,8 +69,8 @@ namespace ClienteTpvpcLatente
 				iRetorno = m_tpvpcImplantado.OperTaxFreeMultiIVA(txtDescripcion1.Text, txtCantidad1.Text, txtTipoIVA1.Text, txtImporte1.Text,
 																txtDescripcion2.Text, txtCantidad2.Text, txtTipoIVA2.Text, txtImporte2.Text,
 																txtDescripcion3.Text, txtCantidad3.Text, txtTipoIVA3.Text, txtImporte3.Text,
-																txtPais.Text, txtImporte.Text, txtIdRTS.Text, ref vut);
-				m_sXmlResp = new StringBuilder(vut);
+																txtPais.Text, txtImporte.Text, txtIdRTS.Text, ref strXmlResp);
+				m_sXmlResp = new StringBuilder(strXmlResp);
 			} else
 			{
 				iRetorno	= ClsTpvpcLatente.fnDLLOperTaxFreeMultiIVA(txtDescripcion1.Text, txtCantidad1.Text, txtTipoIVA1.Text, txtImporte1.Text,
