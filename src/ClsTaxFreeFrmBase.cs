@@ -52,7 +52,7 @@ namespace ClienteTpvpcLatente
             if (iResultado == 0)      // PRODUCTOS RECUPERADOS CORRECTAMENTE
             {
                 // Each "><" is split with a line break, so "<a><b>" shows as two lines in the log.
-                WindowLog.Text += m_sXmlResp.ToString().ToString().Replace("><", ">\r\n<");
+                WindowLog.Text += m_sXmlResp.ToString().Replace("><", ">\r\n<");
                 // The hook runs only when the result code is 0.
                 actualizaDatosProductos();
             }          

@@ -643,11 +643,11 @@ namespace ClienteTpvpcLatente
                     {
 
                         if (g_tpvpcImplantado == null) g_tpvpcImplantado = new DLLTPVPCLATENTELib.TpvpImplantadoClass();
-                        iRes = g_tpvpcImplantado.IniTpvpcLatente(txtComercio.Text.ToString(), txtTerminal.Text.ToString(), txtClaveFirma.Text.ToString(), txtConfPuerto.Text.ToString(), txtVersion.Text.ToString());
+                        iRes = g_tpvpcImplantado.IniTpvpcLatente(txtComercio.Text, txtTerminal.Text, txtClaveFirma.Text, txtConfPuerto.Text, txtVersion.Text);
                     }
                     else
                     {
-                        iRes = ClsTpvpcLatente.fnDllIniTpvpcLatente(this.txtComercio.Text.ToString(),this.txtTerminal.Text.ToString(),this.txtClaveFirma.Text.ToString(), this.txtConfPuerto.Text.ToString(), this.txtVersion.Text.ToString());
+                        iRes = ClsTpvpcLatente.fnDllIniTpvpcLatente(this.txtComercio.Text,this.txtTerminal.Text,this.txtClaveFirma.Text, this.txtConfPuerto.Text, this.txtVersion.Text);
                     }
                     
                     if(iRes == 0)

@@ -696,7 +696,7 @@ namespace ClienteTpvpcLatente
 
             if (iRet == 0)
             {
-                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().ToString().Replace("><", ">\r\n<");
+                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
             }
             else
             {
@@ -796,7 +796,7 @@ namespace ClienteTpvpcLatente
 
             if (iRet == 0)
             {
-                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().ToString().Replace("><", ">\r\n<");
+                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
             }
             else
             {
@@ -821,7 +821,7 @@ namespace ClienteTpvpcLatente
             iRet = ClsTpvpcLatente.fnDLLContPeticionOperacion(bContinuar, m_sXmlResp, 10240);
             if (iRet == 0)
             {
-                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().ToString().Replace("><", ">\r\n<");
+                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
             }
             else
             {
@@ -848,7 +848,7 @@ namespace ClienteTpvpcLatente
 
             if (iRet == 0)
             {
-                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().ToString().Replace("><", ">\r\n<");
+                txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
             }
             else
             {
@@ -881,7 +881,6 @@ namespace ClienteTpvpcLatente
             formTaxFree.m_tpvpcImplantado = m_tpvpcImplantado;
             formTaxFree.m_bIntActiveX = m_bIntActiveX;
             docXml.LoadXml(m_sXmlResp.ToString());
-            System.Xml.XPath.XPathNavigator navXml = (System.Xml.XPath.XPathNavigator)docXml.CreateNavigator();
             if (docXml.SelectSingleNode("//resultadoOperacion/taxFree") != null)
             {
                 formTaxFree.IdRTSOrig = docXml.SelectSingleNode("//resultadoOperacion/identificadorRTS").InnerText;
@@ -907,7 +906,6 @@ namespace ClienteTpvpcLatente
                 StringBuilder ffirma = new StringBuilder();
 
                 docXml.LoadXml(strIni);
-                System.Xml.XPath.XPathNavigator navXml = (System.Xml.XPath.XPathNavigator)docXml.CreateNavigator();
                 cons.Append(docXml.SelectSingleNode("//resultadoOperacion/constructorBoligrafo").InnerText);
                 comer.Append(docXml.SelectSingleNode("//resultadoOperacion/comercio").InnerText);
                 termi.Append(docXml.SelectSingleNode("//resultadoOperacion/terminal").InnerText);
@@ -972,7 +970,6 @@ namespace ClienteTpvpcLatente
             if (m_sXmlResp != null && m_sXmlResp.ToString() != null && m_sXmlResp.ToString().Length > 0)
             {
                 docXml.LoadXml(m_sXmlResp.ToString());
-                System.Xml.XPath.XPathNavigator navXml = (System.Xml.XPath.XPathNavigator)docXml.CreateNavigator();
                 if (docXml.SelectSingleNode("//resultadoOperacion/taxFree") != null)
                 {
                     formTaxFreeMultiIVA.IdRTSOrig = docXml.SelectSingleNode("//resultadoOperacion/identificadorRTS").InnerText;

@@ -65,7 +65,6 @@ namespace ClienteTpvpcLatente
 			XmlNodeList	XMLnodos	= null;
 
 			xmlDoc.LoadXml (m_sXmlResp.ToString());
-            xmlDoc.CreateNavigator();
 			
 			// '//producto' matches producto elements at any depth, so their nesting in the reply
 			// does not matter. With no matches the loop body never runs and the lists keep their
@@ -198,7 +197,7 @@ namespace ClienteTpvpcLatente
 			// message, for instance as 'Código [3]'.
 			if (iRetorno == 0)
 			{
-				txtResult.Text += m_sXmlResp.ToString().ToString().Replace("><", ">\r\n<");
+				txtResult.Text += m_sXmlResp.ToString().Replace("><", ">\r\n<");
 				actualizaDatosProductos ();
 			} else
 			{

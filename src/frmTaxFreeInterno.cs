@@ -69,7 +69,7 @@ namespace ClienteTpvpcLatente
 			
 			if (iRetorno == 0)
 			{
-				txtResult.Text += m_sXmlResp.ToString().ToString().Replace("><", ">\r\n<");
+				txtResult.Text += m_sXmlResp.ToString().Replace("><", ">\r\n<");
 				// Calls the base class's actualizaDatosProductos, because this form does not
 				// override it.
 				actualizaDatosProductos ();
