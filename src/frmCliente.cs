@@ -930,7 +930,7 @@ namespace ClienteTpvpcLatente
 
         private void lnkActDisp_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
         {
-            StringBuilder sbDatosAct = new StringBuilder(10240);
+            StringBuilder sbDatosAct = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
             String temp = sbDatosAct.ToString();
             if (chkModActiveX.Checked)
             {
@@ -939,7 +939,7 @@ namespace ClienteTpvpcLatente
                 sbDatosAct.Append(temp);
             }
             else {
-                ClsTpvpcLatente.fnValidaReqActualizacion(sbDatosAct, 10240);
+                ClsTpvpcLatente.fnValidaReqActualizacion(sbDatosAct, ClsTpvpcLatente.TAM_BUFFER_RESP);
             }                
             MessageBox.Show(sbDatosAct.ToString(), "Resultado fnValidaReqActualizacion", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }

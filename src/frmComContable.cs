@@ -316,10 +316,10 @@ namespace ClienteTpvpcLatente
 		/// </summary>
 		private void cmdAceptar_Click(object sender, System.EventArgs e)
 		{
-			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(10240);
+			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
 			String mens1;
 			int    lRes=0;
-			int    lenResp=10240;
+			int    lenResp=ClsTpvpcLatente.TAM_BUFFER_RESP;
 			mens1=xml_resp.ToString();		// Creación del parámetro complejo XML de respuesta.
 
 			if(m_sTipoOper.Equals("ANULACION")){		
@@ -361,7 +361,7 @@ namespace ClienteTpvpcLatente
 					xml_resp.Append(mens1);
 				} 
 				else {
-					lRes = ClsTpvpcLatente.fnDllOperPagoTjtArchivo(txtPedido.Text,txtIdRTS.Text,txtFact.Text,xml_resp,10240);
+					lRes = ClsTpvpcLatente.fnDllOperPagoTjtArchivo(txtPedido.Text,txtIdRTS.Text,txtFact.Text,xml_resp,ClsTpvpcLatente.TAM_BUFFER_RESP);
 				}
 			}
 			else { 
@@ -450,7 +450,7 @@ namespace ClienteTpvpcLatente
 		#endregion
         private void cmdDCC_Click(object sender, EventArgs e)
         {
-			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(10240);
+			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
 			String mens1;
 			int    lRes = -1;
 			mens1 = xml_resp.ToString();		// Creación del parámetro complejo XML de respuesta.
@@ -499,8 +499,8 @@ namespace ClienteTpvpcLatente
 	
 		private void btnUltOper_Click(object sender, EventArgs e)
         {
-			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(10240);
-			int lenResp = 10240;
+			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
+			int lenResp = ClsTpvpcLatente.TAM_BUFFER_RESP;
 
 			txtResult.Text = "Última Operación realizada : \r\n";
 

@@ -252,7 +252,7 @@ namespace ClienteTpvpcLatente
 		/// </summary>
 		private void cmdAceptar_Click(object sender, System.EventArgs e)
 		{
-			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(10240);
+			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
 			String mens1;
 			int    lRes=0;
 			mens1=xml_resp.ToString();		// Creación del parámetro complejo XML de respuesta.
@@ -285,7 +285,7 @@ namespace ClienteTpvpcLatente
 		/// </summary>
 		private void cmdDCC_Click(object sender, EventArgs e)
 		{
-			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(10240);
+			System.Text.StringBuilder xml_resp = new System.Text.StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
 			String mens1;
 			int    lRes = 0;
 			mens1 = xml_resp.ToString();		// Creación del parámetro complejo XML de respuesta.

@@ -20,7 +20,7 @@ namespace ClienteTpvpcLatente
 		private System.Windows.Forms.Button btnPago;
 		private System.ComponentModel.Container components = null;
 		public System.Windows.Forms.TextBox txtResult;
-        private System.Text.StringBuilder m_sXmlResp = new System.Text.StringBuilder(10240);
+        private System.Text.StringBuilder m_sXmlResp = new System.Text.StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
 		private bool m_bRecurrente;
         public ClsTpvpcLatente m_clsTpvpc;
         public bool m_bIntActiveX = true;
@@ -83,37 +83,37 @@ namespace ClienteTpvpcLatente
         {
             switch (idEvento)
             {
-                case 1: // Esperando Tarjeta
+                case ClsTpvpcLatente.EVN_ESPTARJETA: // Esperando Tarjeta
                     txtResult.Text = txtResult.Text + "Por favor inserte, pase o introduzca tarjeta en PinPad " + "\r\n";
                     txtResult.Text = txtResult.Text + "Revise pantalla de PinPad " + "\r\n";
                     this.Refresh();
                     break;
-                case 2: // Actualizacion Claves OK
+                case ClsTpvpcLatente.EVN_ACTUALIZACLAVES: // Actualizacion Claves OK
                     txtResult.Text = txtResult.Text + "Actualizacion de Claves Realizada Correctamente " + "\r\n";
                     this.Refresh();
                     break;
-                case 3: // Fin de transaccion
+                case ClsTpvpcLatente.EVN_FINTRANSACCION: // Fin de transaccion
                     txtResult.Text = txtResult.Text + "Transacción Finalizada " + "\r\n";
                     this.Refresh();
-                    ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, 10240);
+                    ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
                     txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
                     break;
-                case 4:
+                case ClsTpvpcLatente.EVN_LECTURAOK:
                     txtResult.Text = txtResult.Text + "La tarjeta se ha leido correctamente " + "\r\n";
                     this.Refresh();
                     break;
-                case 5: // Error
+                case ClsTpvpcLatente.EVN_ERRORTRANSACCION: // Error
                     txtResult.Text = txtResult.Text + "Error al realizar la Transacción " + "\r\n";
                     this.Refresh();
-                    ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, 10240);
+                    ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
                     txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
                     break;
-                case 6:
+                case ClsTpvpcLatente.EVN_HAYDDCC:
                     txtResult.Text = txtResult.Text + "Esta transacción se está realizando con una tarjeta extranjera " + "\r\n";
                     txtResult.Text = txtResult.Text + "La transacción se puede realizar en la moneda del Cliente " + "\r\n";
                     this.Refresh();
                     break;
-                case 7: // Ofrece Pago Diferido
+                case ClsTpvpcLatente.EVN_HAYOPCPAGO: // Ofrece Pago Diferido
                     txtResult.Text = txtResult.Text + "Transacción con opciones de pago " + "\r\n";
                     this.Refresh();
                     break;
@@ -584,7 +584,7 @@ namespace ClienteTpvpcLatente
             }
             else
             {
-                ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, 10240);
+                ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
             }
             txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
 
@@ -607,7 +607,7 @@ namespace ClienteTpvpcLatente
             }
             else
             {
-                ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, 10240);
+                ClsTpvpcLatente.fnDllGetResultOper(m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
             }
             txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
         }
@@ -646,7 +646,7 @@ namespace ClienteTpvpcLatente
 		private void btnPago_Click(object sender, System.EventArgs e)
 		{
             int iRet = 0; string strXmlResp = "";
-            m_sXmlResp = new StringBuilder(10240);
+            m_sXmlResp = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
             txtResult.Text = "Procesando Operacion ... \r\n";
 			txtResult.Text = txtResult.Text + "Revise Pantalla de PinPad ...\r\n ";
 			this.Refresh();
@@ -660,7 +660,7 @@ namespace ClienteTpvpcLatente
                 }
                 else
                 {
-                    iRet = ClsTpvpcLatente.fnDllOperPinPadAFT(this.txtImporte.Text, this.txtFactura.Text, tipoOper, this.txtAFTData.Text, m_sXmlResp, 10240);
+                    iRet = ClsTpvpcLatente.fnDllOperPinPadAFT(this.txtImporte.Text, this.txtFactura.Text, tipoOper, this.txtAFTData.Text, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
                 }
             }
             else // Operacion Manual
@@ -684,12 +684,12 @@ namespace ClienteTpvpcLatente
                 {
                     if (txtToken.Text.Length > 0)
                     {
-                        iRet = ClsTpvpcLatente.fnDllOperRecurrente(this.txtToken.Text, this.txtImporte.Text, this.txtFactura.Text, m_sXmlResp, 10240);
+                        iRet = ClsTpvpcLatente.fnDllOperRecurrente(this.txtToken.Text, this.txtImporte.Text, this.txtFactura.Text, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
                     }
                     else
                     {
                         iRet = ClsTpvpcLatente.fnDllOperManualExt(this.txtTarjeta.Text, this.txtCaduc.Text, this.txtCvc2.Text,
-                           this.txtImporte.Text, this.txtFactura.Text, tipoOper, m_sXmlResp, 10240);
+                           this.txtImporte.Text, this.txtFactura.Text, tipoOper, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
                     }
                 }
             }
@@ -706,7 +706,7 @@ namespace ClienteTpvpcLatente
 
         private void btnOperAsinc_Click(object sender, EventArgs e)
         {
-            m_sXmlResp = new StringBuilder(10240);
+            m_sXmlResp = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
             string tipoOper = cmbTipoOper.SelectedItem.ToString();
             if (m_bIntActiveX)
             {
@@ -777,7 +777,7 @@ namespace ClienteTpvpcLatente
                 else
                 {
                     iRet = ClsTpvpcLatente.fnDllOperPinPadDCC(this.txtImporte.Text, this.txtFactura.Text, tipoOper,
-                        this.txtCodDivisa.Text, m_sXmlResp, 10240);
+                        this.txtCodDivisa.Text, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
                 }
             }
             else // Operacion Manual
@@ -790,7 +790,7 @@ namespace ClienteTpvpcLatente
                 }
                 else
                 {
-                    iRet = ClsTpvpcLatente.fnDllOperManualDCC(this.txtCodDivisa.Text, m_sXmlResp, 10240);
+                    iRet = ClsTpvpcLatente.fnDllOperManualDCC(this.txtCodDivisa.Text, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
                 }
             }
 
@@ -818,7 +818,7 @@ namespace ClienteTpvpcLatente
             {
                 txtResult.Text = "Continuando Operación. Se procesará la Operación ";
             }
-            iRet = ClsTpvpcLatente.fnDLLContPeticionOperacion(bContinuar, m_sXmlResp, 10240);
+            iRet = ClsTpvpcLatente.fnDLLContPeticionOperacion(bContinuar, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
             if (iRet == 0)
             {
                 txtResult.Text = txtResult.Text + m_sXmlResp.ToString().Replace("><", ">\r\n<");
@@ -843,7 +843,7 @@ namespace ClienteTpvpcLatente
             }
             else
             {
-                iRet = ClsTpvpcLatente.fnDLLTrataOpcionesPago(this.txtCodPlazo.Text, m_sXmlResp, 10240);
+                iRet = ClsTpvpcLatente.fnDLLTrataOpcionesPago(this.txtCodPlazo.Text, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
             }
 
             if (iRet == 0)
@@ -1009,11 +1009,11 @@ namespace ClienteTpvpcLatente
         private void button2_Click(object sender, EventArgs e)
         {
             int iRet = 0;
-            StringBuilder sbTarjeta = new StringBuilder(10240);
+            StringBuilder sbTarjeta = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
             string strXmlResp = null;
             if (m_bIntActiveX == false)
             {
-                iRet = ClsTpvpcLatente.fnDllLecturaPrivada(sbTarjeta, 10240);
+                iRet = ClsTpvpcLatente.fnDllLecturaPrivada(sbTarjeta, ClsTpvpcLatente.TAM_BUFFER_RESP);
                 if (iRet == 0)
                 {
                     txtResult.Text = "Tarjeta Privada = " + sbTarjeta + "\r\n";
@@ -1042,11 +1042,11 @@ namespace ClienteTpvpcLatente
         private void button3_Click_1(object sender, EventArgs e)
         {
             int iRet = 0;
-            StringBuilder sbToken = new StringBuilder(10240);
+            StringBuilder sbToken = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP);
             string strXmlResp = null;
             if (m_bIntActiveX == false)
             {
-                iRet = ClsTpvpcLatente.fnDllLecturaToken(sbToken, 10240);
+                iRet = ClsTpvpcLatente.fnDllLecturaToken(sbToken, ClsTpvpcLatente.TAM_BUFFER_RESP);
                 if (iRet == 0)
                 {
                     txtResult.Text = "Token Tarjeta = " + sbToken + "\r\n";

@@ -161,7 +161,7 @@ namespace ClienteTpvpcLatente
 		private void btnOperTF_Click (object sender, EventArgs e)
 		{
 			int			iRetorno	= 0;
-			string		strXmlResp = new StringBuilder(10240).ToString();
+			string		strXmlResp = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP).ToString();
 			
 			txtResult.Text = "Realizando Petición de Operación TaxFree...";
 			// Refresh repaints at once, so the waiting message is visible while the synchronous
@@ -182,13 +182,13 @@ namespace ClienteTpvpcLatente
 				m_sXmlResp = new StringBuilder(strXmlResp);
 			} else
 			{
-				// Passes the existing m_sXmlResp with 10240 as the size argument. Unlike on the
+				// Passes the existing m_sXmlResp with TAM_BUFFER_RESP as the size argument. Unlike on the
 				// COM path, the builder is not replaced here, and the code below reads the reply
 				// from it.
 				iRetorno	= ClsTpvpcLatente.fnDLLOperTaxFree ( getValorTaxFree(1), txtCantidad1.Text, txtImporte1.Text, 
 																getValorTaxFree(2), txtCantidad2.Text, txtImporte2.Text, 
 																getValorTaxFree(3), txtCantidad3.Text, txtImporte3.Text, 
-																lblImporte.Text, lblIdRTS.Text, m_sXmlResp, 10240);				
+																lblImporte.Text, lblIdRTS.Text, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);				
 			}
 			
 			// Only 0 counts as success. Putting a line break between adjacent tags turns '<a><b>'

@@ -51,7 +51,7 @@ namespace ClienteTpvpcLatente
 		private void btnOperTF_Click(object sender, EventArgs e)
 		{
 			int			iRetorno	= 0;
-			string		strXmlResp = new StringBuilder(10240).ToString();
+			string		strXmlResp = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP).ToString();
 			
 			txtResult.Text = "Realizando Petición de Operación TaxFree...";
 			Refresh();
@@ -64,7 +64,7 @@ namespace ClienteTpvpcLatente
 				m_sXmlResp = new StringBuilder(strXmlResp);
 			} else
 			{
-				iRetorno	= ClsTpvpcLatente.fnDLLOperTaxFreeInterno ( txtCantidad1.Text, txtPais.Text,Importe.ToString("F").Replace(',', '.'), IdRTSOrig, m_sXmlResp, 10240 );				
+				iRetorno	= ClsTpvpcLatente.fnDLLOperTaxFreeInterno ( txtCantidad1.Text, txtPais.Text,Importe.ToString("F").Replace(',', '.'), IdRTSOrig, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP );				
 			}
 			
 			if (iRetorno == 0)

@@ -59,7 +59,7 @@ namespace ClienteTpvpcLatente
 		private void btnOperTF_Click(object sender, EventArgs e)
 		{
 			int			iRetorno	= 0;
-			string		strXmlResp = new StringBuilder(10240).ToString();
+			string		strXmlResp = new StringBuilder(ClsTpvpcLatente.TAM_BUFFER_RESP).ToString();
 
 			txtResult.Text = "Realizando Petición de Operación TaxFree...";
 			Refresh();
@@ -76,7 +76,7 @@ namespace ClienteTpvpcLatente
 				iRetorno	= ClsTpvpcLatente.fnDLLOperTaxFreeMultiIVA(txtDescripcion1.Text, txtCantidad1.Text, txtTipoIVA1.Text, txtImporte1.Text,
 																txtDescripcion2.Text, txtCantidad2.Text, txtTipoIVA2.Text, txtImporte2.Text,
 																txtDescripcion3.Text, txtCantidad3.Text, txtTipoIVA3.Text, txtImporte3.Text,
-																txtPais.Text, txtImporte.Text, txtIdRTS.Text, m_sXmlResp, 10240);
+																txtPais.Text, txtImporte.Text, txtIdRTS.Text, m_sXmlResp, ClsTpvpcLatente.TAM_BUFFER_RESP);
 			}
 
 			if (iRetorno == 0)
